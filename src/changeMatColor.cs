@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// No members. The component has no effect.
+/// </summary>
+public class changeMatColor : MonoBehaviour {
+}
