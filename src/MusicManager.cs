@@ -130,7 +130,7 @@ public class MusicManager : MonoBehaviour {
 		}
 		
 		string pathName;
-		if (currentGameType == MazeManager.GameType.STANDARD) {
+		if (currentGameType == MazeManager.GameType.MINIMAL) {
 			pathName = "minimal";
 		} else if (currentGameType == MazeManager.GameType.EXTREME) {
 			pathName = "extreme";

@@ -354,7 +354,7 @@ public class SpawnManager: MonoBehaviour {
 			gak [1].alpha = 1.0F;
 			gak [1].time = 1.0F;
 		
-		} else if (gType == MazeManager.GameType.INDIE) {
+		} else if (gType == MazeManager.GameType.MINIMAL) {
 			gck [0].color = mainMatNormalColor;
 			gck [0].time = 0.0F;
 			gck [1].color = convertColor(142, 255, 255);
@@ -375,12 +375,12 @@ public class SpawnManager: MonoBehaviour {
 			gak [1].alpha = 1.0F;
 			gak [1].time = 1.0F;
 
-			// The INDIE gradient starts and ends on mainMatNormalColor, so the ping-pong lerp
+			// The MINIMAL gradient starts and ends on mainMatNormalColor, so the ping-pong lerp
 			// begins seamlessly from the material's resting colour.
 			RenderSettings.ambientLight = ambientLightMinimalColor;
 		}
 
-		// The gradient is rebuilt on every reset. For types other than HYPER and INDIE, the keys
+		// The gradient is rebuilt on every reset. For types other than HYPER and MINIMAL, the keys
 		// keep their default values.
 		g.SetKeys(gck, gak);
 		
