@@ -645,7 +645,10 @@ public class MazeManager : MonoBehaviour {
 	public bool placeLetter(Vector3 letterPosition) {
 		if(!needToPlaceALetter || gType != GameType.HYPER)
 			return false;
-		return false;
+		// One letter per run.
+		letterObject.transform.position = letterPosition;
+		needToPlaceALetter = false;
+		return true;
 	}
 
 	//update del maze manager
