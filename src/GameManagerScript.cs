@@ -175,6 +175,10 @@ public class GameManagerScript : MonoBehaviour {
 		else if (mode == 2)
 			gType = MazeManager.GameType.EXTREME;
 
+		// Until "Tutorial" is 7 the run is the tutorial.
+		if (PlayerPrefs.GetInt ("Tutorial") != 7)
+			gType = MazeManager.GameType.TUTORIAL;
+
 		if (gType == MazeManager.GameType.EXTREME)
 			countDown.effectColor = new Color (1.0f, 0.5f, 0.5f);
 
@@ -288,10 +292,10 @@ public class GameManagerScript : MonoBehaviour {
 		bulletTime = false;
 		isBulletTimeUpdateFrame = false;
 
+		uiRoot.transform.FindChild ("pauseButton").gameObject.SetActive (false);
 		if (gType == MazeManager.GameType.TUTORIAL) {
 			powersMenu.transform.FindChild("1").GetComponent<UISprite>().spriteName = "power_lock";
 			powersMenu.transform.FindChild("2").GetComponent<UISprite>().spriteName = "power_lock";
-			uiRoot.transform.FindChild ("pauseButton").gameObject.SetActive (false);
 			deathTrigger.SetActive (false);
 			// The tutorial skips the countdown and begins through this Invoke.
 			Invoke("showMovementsTutorial", 2f);
@@ -337,6 +341,7 @@ public class GameManagerScript : MonoBehaviour {
 		// Setting isPlay only after the countdown keeps Update from advancing timers or the maze
 		// during it.
 		isPlay = true;
+		uiRoot.transform.FindChild ("pauseButton").gameObject.SetActive (true);
 
 		if (!DEBUGMODE) {
 			deathTrigger.SetActive (true);
@@ -754,8 +759,6 @@ public class GameManagerScript : MonoBehaviour {
 
 		MusicManager.instance.hitByTriggerSfx();
 		MusicManager.instance.applySlowEffect ();
-
-		usedLastChance = true;
 
 		int stageForLastChance = 3;
 		if (gType == MazeManager.GameType.EXTREME)
