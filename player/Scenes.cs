@@ -149,6 +149,8 @@ public static class Scenes {
 
 		// The UI comes first, so that its Starts run before GameManagerScript.Start hides the menus.
 		GameObject ui = obj("UI Root", null);
+		// As NGUI's root: a pixel of the UI is 2 / screen height world units.
+		ui.transform.localScale = Vector3.one * (2f / Screen.height);
 		ui.AddComponent<DisplayFPS>();
 		obj("BlackScreen", ui).AddComponent<UISprite>();
 		label("countDown", ui, "");
