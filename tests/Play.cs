@@ -17,7 +17,8 @@ static class Play {
 
 	// From the menu into a run of that mode (0 MINIMAL, 1 HYPER, 2 EXTREME), up to play.
 	public static void run(int mode, params (string key, int value)[] prefs) {
-		var all = new List<(string, int)>(prefs) { ("lv", 1), ("Tutorial", 7), ("mode", mode), ("unlockMinimal", 7), ("Letters", 7) };
+		var all = new List<(string, int)> { ("lv", 1), ("Tutorial", 7), ("mode", mode), ("unlockMinimal", 7), ("Letters", 7) };
+		all.AddRange(prefs);
 		start(all.ToArray());
 		Driver.Wait(3);
 		Driver.Click(mode == 0 ? "minimalButton" : mode == 2 ? "extremeButton" : "hyperButton");
