@@ -128,7 +128,6 @@ namespace UnityEngine {
 	public class Rigidbody : Component {
 		public Vector3 velocity = Vector3.zero;
 		public Vector3 angularVelocity = Vector3.zero;
-		public float mass = 1f;
 		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 
 		// A push away from the centre, weaker with distance and lifted by the upwards modifier.
@@ -137,7 +136,7 @@ namespace UnityEngine {
 			Vector3 d = transform.position - from;
 			float dist = d.magnitude;
 			if (dist > explosionRadius) return;
-			velocity += d.normalized * (explosionForce * (1 - dist / explosionRadius) / mass);
+			velocity += d.normalized * (explosionForce * (1 - dist / explosionRadius));
 		}
 	}
 }
