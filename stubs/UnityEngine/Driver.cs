@@ -129,9 +129,10 @@ namespace UnityEngine {
 			if (c is Collider) colliders.Add((Collider)c);
 		}
 
-		internal static IEnumerable<GameObject> sceneObjects(bool activeOnly) {
+		// The active scene objects, in creation order.
+		internal static IEnumerable<GameObject> sceneObjects() {
 			foreach (GameObject g in objects.ToArray())
-				if (!g.destroyed && !g.asset && (!activeOnly || g.activeInHierarchy)) yield return g;
+				if (!g.destroyed && !g.asset && g.activeInHierarchy) yield return g;
 		}
 
 		internal static List<Collider> liveColliders() {
@@ -305,11 +306,10 @@ namespace UnityEngine {
 		static bool serialized(Type t) {
 			if (typeof(Delegate).IsAssignableFrom(t)) return false;
 			if (t.IsArray) return t.GetArrayRank() == 1 && serialized(t.GetElementType());
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return serialized(t.GetGenericArguments()[0]);
 			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
-		// References into the copied hierarchy point at the copies; arrays and lists are copied.
+		// References into the copied hierarchy point at the copies; arrays are copied.
 		static object remap(object v, Dictionary<Object, Object> map) {
 			Object o = v as Object;
 			if (!ReferenceEquals(o, null)) return map.ContainsKey(o) ? map[o] : o;
@@ -317,12 +317,6 @@ namespace UnityEngine {
 			if (a != null) {
 				Array c = (Array)a.Clone();
 				if (a.Rank == 1) for (int i = 0; i < c.Length; i++) c.SetValue(remap(c.GetValue(i), map), i);
-				return c;
-			}
-			IList l = v as IList;
-			if (l != null && v.GetType().IsGenericType) {
-				IList c = (IList)Activator.CreateInstance(v.GetType());
-				foreach (object e in l) c.Add(remap(e, map));
 				return c;
 			}
 			return v;

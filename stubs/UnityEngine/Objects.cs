@@ -38,7 +38,7 @@ namespace UnityEngine {
 		}
 		public static Object[] FindObjectsOfType(Type type) {
 			List<Object> found = new List<Object>();
-			foreach (GameObject g in Driver.sceneObjects(true))
+			foreach (GameObject g in Driver.sceneObjects())
 				foreach (Component c in g.components)
 					if (type.IsInstanceOfType(c)) found.Add(c);
 			return found.ToArray();
@@ -108,13 +108,13 @@ namespace UnityEngine {
 
 		// Finds active scene objects only, as in Unity.
 		public static GameObject Find(string name) {
-			foreach (GameObject g in Driver.sceneObjects(true))
+			foreach (GameObject g in Driver.sceneObjects())
 				if (g.name == name) return g;
 			return null;
 		}
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
 			List<GameObject> found = new List<GameObject>();
-			foreach (GameObject g in Driver.sceneObjects(true))
+			foreach (GameObject g in Driver.sceneObjects())
 				if (g.tag == tag) found.Add(g);
 			return found.ToArray();
 		}
