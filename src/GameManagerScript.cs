@@ -773,6 +773,7 @@ public class GameManagerScript : MonoBehaviour {
 			lastChanceLabel.text = "CONTINUE FOR " + months + " ENERGY?";
 		} else {
 			cameraMovements.stopMoving();
+			extremeCam.stopMoving();
 			showAd();
 			energyIcon.activateNormalParticles(false);
 			resultScreen.showResult(playTimer, energy);
@@ -813,6 +814,7 @@ public class GameManagerScript : MonoBehaviour {
 	public void refuseLastChance () {
 		lastChanceScreen.SetActive(false);
 		cameraMovements.stopMoving();
+		extremeCam.stopMoving();
 		showAd();
 		resultScreen.showResult(playTimer, energy);
 		energyIcon.activateNormalParticles(false);

@@ -319,6 +319,18 @@ public class RunTests {
 		Driver.Wait(1);
 		Assert.Equal(1, Play.gm.getPlayTime() - t, 0.05);
 		Assert.Equal(0, shown("resultScreen"));
+		// A missile ends the run; the retry starts with the camera still until stage 5 again.
+		meetMissile(() => { });
+		Driver.Click("refuseLastChance");
+		Driver.Wait(2.1f);
+		Driver.Key("space");
+		toPlay();
+		Quaternion still = cam.rotation;
+		Driver.Wait(2);
+		Assert.Equal(still, cam.rotation);
+		for (int i = 0; i < 4; i++) Driver.Gui("stageUp");
+		Driver.Wait(2);
+		Assert.Equal(70, cam.localPosition.z, 0.5);
 		Play.errorsFree();
 	}
 
