@@ -443,9 +443,9 @@ public class MazeManager : MonoBehaviour {
 		playerCurrentMaze++;
 		if(DEBUGMODE)
 			Debug.Log("CAMBIO MAZE - Giocatore entra in maze numero "+playerCurrentMaze+". Cella iniziale: "+getPlayerCurrentMaze().getStartCell().realWorldPosition);
-		// Mazes 0 to 2 keep pre-generated slots; from the fourth on, each entry refills the oldest
-		// slot so two mazes always exist ahead.
-		if(playerCurrentMaze > 2) {
+		// Mazes 0 to 2 keep pre-generated slots; from the fourth on, the first entry into each maze
+		// refills the oldest slot so two mazes always exist ahead.
+		if(playerCurrentMaze > 2 && generatedMazeNumber < playerCurrentMaze + MAXMAZES - 2) {
 			//genero maze successivo
 			generateMaze();
 		}

@@ -108,9 +108,19 @@ public class RunTests {
 		Assert.Equal(new[] { (0, 4, 0), (0, 5, 0), (0, 6, 0), (0, 7, 0), (0, 7, 1) }, seen);
 		Assert.Equal("up down left ", arrows());
 		for (int i = 0; i < 3; i++) Play.goTo(Play.nextMazeStart());
+		// Back north through the door and in again: only the first entry generates a maze.
+		var door = Play.cell();
+		for (int i = 0; i < 5; i++) {
+			Driver.Key("down");
+			runToStop();
+			Assert.Equal(2, Play.cell().maze);
+			Play.goTo(door);
+		}
 		Assert.Equal(10, Play.maze(0).mazeNumber);
 		Assert.Equal(-360, Play.maze(0).transform.position.z);
 		Assert.Equal(1, Play.maze(1).mazeNumber);
+		Play.goTo(Play.nextMazeStart());
+		Assert.Equal(11, Play.maze(1).mazeNumber);
 		Play.errorsFree();
 	}
 
