@@ -201,6 +201,7 @@ public class MazeManager : MonoBehaviour {
 		//setto flags e posizione di partenza
 		generatedMazeNumber = 0;
 		isMoving = false;
+		needToPlaceALetter = false;
 		playerPositionXinMaze = mazeSizeX/2;
 		playerPositionZinMaze = 0;
 		playerCurrentMaze = 0;

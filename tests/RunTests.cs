@@ -179,9 +179,20 @@ public class RunTests {
 	}
 
 	// Job 8: a power-up gives 1 + lv/2 energy with a "+ N" label, an enemy takes 1 with hit
-	// particles, and the HYPER letter adds to Letters, shown on the menu afterwards.
+	// particles, and the HYPER letter adds to Letters, shown on the menu afterwards. A letter not
+	// placed before a retry waits for a maze generated during the retried run.
 	[Fact]
 	public void pickupsChangeEnergyAndCollectALetter() {
+		go(1, 1, false, 1, ("Letters", 5));
+		toPlay();
+		Transform letter = Play.find("Letter(Clone)").transform;
+		for (int i = 0; i < 600 && shown("resultScreen") != 1; i++) Driver.Step();
+		Driver.Wait(2.1f);
+		Driver.Key("space");
+		toPlay();
+		Assert.Equal(999, letter.position.x);
+		for (int i = 0; i < 3; i++) Play.goTo(Play.nextMazeStart());
+		Assert.Equal(10, (int)(-letter.position.z / 36));
 		go(1, 31, false, 1, ("lv", 4), ("Letters", 5));
 		toPlay();
 		Assert.Equal(33, energy());
