@@ -60,6 +60,8 @@ class Program {
 
 	// Prints the new events and each label that appeared or whose text changed.
 	static void report() {
+		// Unity shows a new scene only after its first frame.
+		if (Driver.FirstFrameDue) Driver.Step();
 		List<string> events = Driver.Events;
 		if (eventsShown > events.Count) eventsShown = 0;
 		for (; eventsShown < events.Count; eventsShown++) Console.WriteLine(events[eventsShown]);

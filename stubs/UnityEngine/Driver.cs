@@ -17,6 +17,8 @@ namespace UnityEngine {
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Collider> colliders = new List<Collider>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+		// True from a scene load until the scene's first frame, which runs its Starts.
+		public static bool FirstFrameDue;
 		internal static string pendingScene;
 		internal static string guiPress;
 
@@ -50,6 +52,7 @@ namespace UnityEngine {
 			contacts.Clear();
 			Events.Add("scene: " + name);
 			scenes[name]();
+			FirstFrameDue = true;
 		}
 
 		// Turns the hierarchy into a prefab asset: out of the scene, copied only by Instantiate.
@@ -87,6 +90,7 @@ namespace UnityEngine {
 		// One frame: Starts, trigger contacts, Update, Invokes and coroutines, LateUpdate, OnGUI,
 		// then destroys and a scene load.
 		public static void Step() {
+			FirstFrameDue = false;
 			frame++;
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.now += Time.deltaTime;

@@ -129,8 +129,8 @@ namespace UnityEngine {
 	}
 
 	public static class GUI {
-		// True on the frame the driver presses the button with this caption.
-		public static bool Button(Rect position, string text) { return text == Driver.guiPress; }
+		// True on the frame the driver presses the button with this caption, if it has a size.
+		public static bool Button(Rect position, string text) { return position.width > 0 && position.height > 0 && text == Driver.guiPress; }
 		public static void Label(Rect position, string text) { Driver.GuiLabels.Add(text); }
 		public static void Label(Rect position, string text, GUIStyle style) { Driver.GuiLabels.Add(text); }
 	}
