@@ -113,8 +113,8 @@ public class CameraMovements : MonoBehaviour {
 
 	IEnumerator returnToStartCoroutine(){
 		while (transform.localEulerAngles.x < 47.8f ||
-		       (transform.localEulerAngles.x > 48.2f && transform.localEulerAngles.y < 179.8f) ||
-		       (transform.localEulerAngles.y > 180.2f && transform.localEulerAngles.z < -0.2f) ||
+		       (transform.localEulerAngles.x > 48.2f || transform.localEulerAngles.y < 179.8f) ||
+		       (transform.localEulerAngles.y > 180.2f || transform.localEulerAngles.z < -0.2f) ||
 		       transform.localEulerAngles.z >  0.2f ) {
 			// Lerping by deltaTime covers a fraction of the remaining turn each frame, so the
 			// glide slows as it nears the start.

@@ -50,7 +50,6 @@ public class ExtremeCamera : MonoBehaviour {
 				float y = Mathf.Abs(rotationDegrees / 7) + 7;
 
 				percent += Time.deltaTime * factor / y;
-				percent += Time.deltaTime * factor / y;
 			
 				// Clamping and flipping factor keeps percent in 0..1, so the angle sways between
 				// -70 and 70 degrees.

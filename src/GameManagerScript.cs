@@ -290,6 +290,7 @@ public class GameManagerScript : MonoBehaviour {
 		usedLastChance = false;
 
 		bulletTime = false;
+		bulletTimeTimer = 0;
 		isBulletTimeUpdateFrame = false;
 
 		uiRoot.transform.FindChild ("pauseButton").gameObject.SetActive (false);
@@ -461,7 +462,6 @@ public class GameManagerScript : MonoBehaviour {
 				sm.activateLaserEffect (120);
 				sm.activateChaosParticles ();
 				sm.deactivateLightParticles ();
-				sm.deactivateLaserEffect ();
 				m.increaseCameraTargetSpeed ();
 				break;
 				case 6:

@@ -282,7 +282,7 @@ public class MazeManager : MonoBehaviour {
 		getPlayerCurrentMaze().explode(playerTransform.position);
 		playerEnterNextMaze();
 		aCell cell = getPlayerCurrentMaze().getStartCell();
-		// Opens wall 0 of the new maze's start cell.
+		// Closes wall 0 of the new maze's start cell, the door back into the exploded maze.
 		cell.walls[0] = false;
 		cell = getPlayerCurrentMaze().getSpawnCellAfterExplode(playerPositionZinMaze);
 		playerPositionXinMaze = cell.X;
@@ -597,6 +597,7 @@ public class MazeManager : MonoBehaviour {
 		if(playerMeshRenderer.enabled == false) return;
 		if(playerHasShield) {
 			Instantiate(shieldDestroyPrefab, playerTransform.position, Quaternion.identity);
+			StopCoroutine("shieldIsVanishing");
 			removeShield();
 		}
 		else {

@@ -45,6 +45,8 @@ public class MissileManager : MonoBehaviour {
 	public void stopLaunching() {
 		defqon1 = false;	
 		missile1Timer = 0;
+		missile2Timer = 0;
+		missile3Timer = 0;
 	}
 	
 	public void eUpdate() {

@@ -280,6 +280,7 @@ public class SpawnManager: MonoBehaviour {
 
 		totalSpawnedObjects = 0;
 
+		CancelInvoke ("spawnTunnel");
 		if (spawnedTunnelObject != null)
 			Destroy (spawnedTunnelObject);
 
@@ -293,6 +294,7 @@ public class SpawnManager: MonoBehaviour {
 		lightParticleEffectOn = false;
 		chaosParticleEffectOn = false;
 		lightInTimeWithMusic = false;
+		l.intensity = 2.0f;
 
 		laserEffectOn = false;
 		

@@ -421,6 +421,13 @@ public class MenuTests {
 		Driver.Click("quitButton");
 		Driver.Wait(2.2f);
 		debugRun("extremeButton");
+		// stopC glides the camera back to its start rotation, also from above its pitch.
+		Quaternion home = Quaternion.Euler(48, 180, 0);
+		cam.rotation = Quaternion.Euler(55, 185, 0);
+		Driver.Gui("stopC");
+		Assert.True(angle(home, cam.rotation) > 3);
+		Driver.Wait(5);
+		Assert.True(angle(home, cam.rotation) < 0.5f);
 		Quaternion sway = cam.rotation;
 		Driver.Gui("moveC");
 		Driver.Wait(2);
