@@ -167,7 +167,7 @@ public class GameManagerScript : MonoBehaviour {
 		// default.
 		int mode = PlayerPrefs.GetInt ("mode");
 
-		//modalit√†
+		//modalità
 		if (mode == 0)
 			gType = MazeManager.GameType.MINIMAL;
 		else if (mode == 1)
@@ -609,8 +609,8 @@ public class GameManagerScript : MonoBehaviour {
 				break;
 				case 7:
 				break;
-						case 8:
-								extremeCam.barrelRoll();
+				case 8:
+				extremeCam.barrelRoll();
 				sm.deactivateLightParticles();
 				sm.activateChaosParticles();
 				break;
@@ -704,17 +704,17 @@ public class GameManagerScript : MonoBehaviour {
 
 		gratif += playerLv / 2;
 
-		int oo = 0;
+		int stageBonus = 0;
 		if (stage < 3) {
-			oo = 0;
+			stageBonus = 0;
 		} else if (stage >= 3 && stage < 7) {
-			oo = 1;
+			stageBonus = 1;
 		} else if (stage >= 7 && stage < 11) {
-			oo = 2;
+			stageBonus = 2;
 		} else if (stage >= 11) {
-			oo = 3;
+			stageBonus = 3;
 		}
-		gratif += oo;
+		gratif += stageBonus;
 
 		energy += gratif;
 		showPointsLabel (hitPosition, gratif);
@@ -766,11 +766,11 @@ public class GameManagerScript : MonoBehaviour {
 
 		if (stage > stageForLastChance && !usedLastChance) {
 			// The cost is based on play time. For example, 0.5 × 61.8 s truncates to 30.
-			int months = (int)(LAST_CHANCE_DEFAULT_ENERGY_PERSTAGE * playTimer);
+			int levelEnergy = (int)(LAST_CHANCE_DEFAULT_ENERGY_PERSTAGE * playTimer);
 			usedLastChance = true;
 			lastChanceScreen.SetActive (true);
 			lCountDown.beginCountDown(this);
-			lastChanceLabel.text = "CONTINUE FOR " + months + " ENERGY?";
+			lastChanceLabel.text = "CONTINUE FOR " + levelEnergy + " ENERGY?";
 		} else {
 			cameraMovements.stopMoving();
 			extremeCam.stopMoving();
@@ -991,9 +991,8 @@ public class GameManagerScript : MonoBehaviour {
 	public static string formatTime(float time) {
 		int seconds = (int)time%60;
 		int minutes = (int)(time/60);
-		int mox = (int)((time- (int)time)*100);
-		string r = string.Format("{0:D2}:{1:D2}:{2:D2}", minutes, seconds, mox);
-		return r;
+		int hundredths = (int)((time- (int)time)*100);
+		return string.Format("{0:D2}:{1:D2}:{2:D2}", minutes, seconds, hundredths);
 	}
 
 	public int getEnergy() {
