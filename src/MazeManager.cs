@@ -323,20 +323,20 @@ public class MazeManager : MonoBehaviour {
 	private List<aCell> getRightWayStackFromPlayerPosition() {
 		// The path spans the rest of the current maze plus the whole next two mazes, so it stops
 		// at most two mazes ahead.
-		List<aCell> ret = getPlayerCurrentMaze().getRightWayCellStackFromPosition(playerPositionXinMaze,playerPositionZinMaze);
+		List<aCell> currentMaze = getPlayerCurrentMaze().getRightWayCellStackFromPosition(playerPositionXinMaze,playerPositionZinMaze);
 		List<aCell> nextMaze = getPlayerNextMaze().getRightWayCellStackFromStartToEnd();
 		List<aCell> nextNextMaze = getPlayerNextNextMaze().getRightWayCellStackFromStartToEnd();
-		List<aCell> reto = new List<aCell>();
-		foreach(aCell c in ret) {
-			reto.Add(c);
+		List<aCell> rightWay = new List<aCell>();
+		foreach(aCell c in currentMaze) {
+			rightWay.Add(c);
 		}
 		foreach(aCell c in nextMaze) {
-			reto.Add(c);
+			rightWay.Add(c);
 		}
 		foreach(aCell c in nextNextMaze) {
-			reto.Add(c);
+			rightWay.Add(c);
 		}
-		return reto;
+		return rightWay;
 	}
 
 	//ritorna il target del missile

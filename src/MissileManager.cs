@@ -10,7 +10,7 @@ public class MissileManager : MonoBehaviour {
 	/// <summary>
 	/// Static, so every MissileManager instance shares one launching state.
 	/// </summary>
-	private static bool defqon1 = false;
+	private static bool isLaunching = false;
 	private int currentMissile = 1;
 	private float missile1Timer = 0;
 	private float missile2Timer = 0;
@@ -39,18 +39,18 @@ public class MissileManager : MonoBehaviour {
 	
 
 	public void startLaunching() {
-		defqon1 = true;
+		isLaunching = true;
 	}
 	
 	public void stopLaunching() {
-		defqon1 = false;	
+		isLaunching = false;	
 		missile1Timer = 0;
 		missile2Timer = 0;
 		missile3Timer = 0;
 	}
 	
 	public void eUpdate() {
-		if(defqon1 == true) {
+		if(isLaunching == true) {
 			
 			// Missiles are moved before the timers run, so a missile that has just launched does
 			// not advance until the next call.

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class TutorialCircleFlickScript : MonoBehaviour {
 
-    private bool doTheThing;
+    private bool isGrowing;
     private SpriteRenderer s;
     private float scale = .5f;
 
@@ -25,20 +25,20 @@ public class TutorialCircleFlickScript : MonoBehaviour {
         scale = .5f;
         s.enabled = true;
         transform.localScale = new Vector3(scale, scale, scale);
-        doTheThing = true;
+        isGrowing = true;
     }
 	
 	// Update is called once per frame
 	void Update () {
         
-        if (doTheThing)
+        if (isGrowing)
         {
                 scale += Time.deltaTime;
                 transform.localScale = new Vector3(scale, scale, scale);
             if (scale >= 1f)
             {
                 s.enabled = false;
-                doTheThing = false;
+                isGrowing = false;
             }
         }
 
