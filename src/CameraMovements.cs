@@ -74,7 +74,7 @@ public class CameraMovements : MonoBehaviour {
 		if(!cameraDance){
 			rotationX = START_ROTATION_X;
 			rotationY = START_ROTATION_Y;
-			rotationZ = 0f;
+			rotationZ = START_ROTATION_Z;
 
 			// Each axis starts in a random direction.
 			xFactor = Random.Range (0f,1f)>=0.5f ? 1 : -1;
@@ -99,7 +99,7 @@ public class CameraMovements : MonoBehaviour {
 
 		rotationX = START_ROTATION_X;
 		rotationY = START_ROTATION_Y;
-		rotationZ = 0f;
+		rotationZ = START_ROTATION_Z;
 
 		StartCoroutine ("returnToStartCoroutine");
 	}
@@ -112,10 +112,9 @@ public class CameraMovements : MonoBehaviour {
 	
 
 	IEnumerator returnToStartCoroutine(){
-		while (transform.localEulerAngles.x < 47.8f ||
-		       (transform.localEulerAngles.x > 48.2f || transform.localEulerAngles.y < 179.8f) ||
-		       (transform.localEulerAngles.y > 180.2f || transform.localEulerAngles.z < -0.2f) ||
-		       transform.localEulerAngles.z >  0.2f ) {
+		while (transform.localEulerAngles.x < 47.8f || transform.localEulerAngles.x > 48.2f ||
+		       transform.localEulerAngles.y < 179.8f || transform.localEulerAngles.y > 180.2f ||
+		       transform.localEulerAngles.z < -0.2f || transform.localEulerAngles.z >  0.2f ) {
 			// Lerping by deltaTime covers a fraction of the remaining turn each frame, so the
 			// glide slows as it nears the start.
 			transform.rotation = Quaternion.Lerp(transform.rotation, startRotation, Time.deltaTime);

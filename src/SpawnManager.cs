@@ -232,7 +232,7 @@ public class SpawnManager: MonoBehaviour {
 		cameraTransform = GameObject.Find("MainCamera").transform;
 		
 		l = light.GetComponent<Light>();
-		l.intensity = 2.0f;
+		l.intensity = lightNormalIntensity;
 
 		endParticleSystem = endParticleEffect.GetComponent<ParticleSystem>();
 		endExtendedParticleSystem = endExtendedParticleEffect.GetComponent<ParticleSystem>();
@@ -294,7 +294,7 @@ public class SpawnManager: MonoBehaviour {
 		lightParticleEffectOn = false;
 		chaosParticleEffectOn = false;
 		lightInTimeWithMusic = false;
-		l.intensity = 2.0f;
+		l.intensity = lightNormalIntensity;
 
 		laserEffectOn = false;
 		
@@ -418,7 +418,7 @@ public class SpawnManager: MonoBehaviour {
 	
 	public void deactivateLightInTimeWithMusic() {
 		lightInTimeWithMusic = false;
-		l.intensity = 2.0f;
+		l.intensity = lightNormalIntensity;
 	}
 	
 	public void activateStrobo() {
@@ -500,7 +500,7 @@ public class SpawnManager: MonoBehaviour {
 
 		if (lightInTimeWithMusic) {
 			if (scale < 0.5f)
-				l.intensity = 2.0f;
+				l.intensity = lightNormalIntensity;
 			else
 				l.intensity = 3.0f;
 		}
