@@ -311,9 +311,7 @@ public class MusicManager : MonoBehaviour {
 	void analyzeSpectrum(){
 		spectrum = kontrol.GetSpectrumData (64, 0, FFTWindow.BlackmanHarris);
 		
-		float tmp = (spectrum [28] + spectrum [29] + spectrum [30]) / 3.0f; 
-		
-		spectrumScale = tmp * 1000;
+		spectrumScale = (spectrum [28] + spectrum [29] + spectrum [30]) / 3.0f * 1000;
 		if (spectrumScale < 0.1f) {
 			spectrumScale = 0.1f;
 		}

@@ -287,12 +287,10 @@ public class MyMaze : MonoBehaviour {
                     } while (cellArray[pUpX, pUpZ].isRightWay == true);
                     cellArray[pUpX, pUpZ].hasPowerUp = true;
 
-                    Vector3 pUpRealPosition = new Vector3(cellArray[pUpX, pUpZ].realWorldPosition.x, cellArray[pUpX, pUpZ].realWorldPosition.y, cellArray[pUpX, pUpZ].realWorldPosition.z);
+                    Vector3 pUpRealPosition = cellArray[pUpX, pUpZ].realWorldPosition;
                     // The manager may put a letter there instead; only when it declines is the
                     // power-up object moved in.
-                    if (mm.placeLetter(pUpRealPosition)) {
-                    }
-                    else {
+                    if (!mm.placeLetter(pUpRealPosition)) {
                         pUpObject.transform.position = pUpRealPosition;
                         --pUps;
                     }
@@ -310,7 +308,7 @@ public class MyMaze : MonoBehaviour {
                             continue;
                         }
                         else {
-                            Vector3 enemyRealPosition = new Vector3(cellArray[enemyX, enemyZ].realWorldPosition.x, cellArray[enemyX, enemyZ].realWorldPosition.y, cellArray[enemyX, enemyZ].realWorldPosition.z);
+                            Vector3 enemyRealPosition = cellArray[enemyX, enemyZ].realWorldPosition;
                             // enemies counts down, so it doubles as the pool index: 2 uses slots 1
                             // then 0.
                             enemiesArray[enemies - 1].transform.position = enemyRealPosition;

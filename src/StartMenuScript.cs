@@ -120,7 +120,7 @@ public class StartMenuScript : CustomMenu
 		case 6: 
 			p6.SetActive(true);
 			break;
-		};
+		}
         
 		// This runs after the first-launch seed, so Energy is 33 on every menu load, overriding
 		// the START_GAME_ENERGY value written just above.
@@ -419,6 +419,6 @@ public class StartMenuScript : CustomMenu
     /// </summary>
     Color convertColor(int r, int g, int b)
     {
-        return new Color((float)r / 255f, (float)g / 255f, (float)b / 255f);
+        return new Color(r / 255f, g / 255f, b / 255f);
     }
 }

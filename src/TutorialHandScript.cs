@@ -41,7 +41,7 @@ public class TutorialHandScript : MonoBehaviour {
 
         // The circle flick must be on a child object. flick() is called on it without a null
         // check.
-        circleFlick = this.gameObject.GetComponentInChildren<TutorialCircleFlickScript>(); ;
+        circleFlick = this.gameObject.GetComponentInChildren<TutorialCircleFlickScript>();
         startPosition = new Vector3(110, -12, 0);
         startPositionBeforeGoRight = new Vector3(-10, -12, 0);
         transform.position = startPosition;
