@@ -27,7 +27,7 @@ public class MusicManager : MonoBehaviour {
 
 	private bool musicIsLoaded;
 
-	private AudioClip pUpClip, pDownClip, nextStageClip, stopClip, noMoneyClip, beforeExplodeClip, explodeClip, respawnClip, getReadyClip, hitByTrigger, retry, autoModeClip, rightPathClip;
+	private AudioClip pUpClip, pDownClip, nextStageClip, stopClip, noMoneyClip, beforeExplodeClip, explodeClip, respawnClip, getReadyClip, hitByTriggerClip, retryClip, autoModeClip, rightPathClip;
 
  
 	/// <summary>
@@ -150,9 +150,9 @@ public class MusicManager : MonoBehaviour {
 		noMoneyClip = Resources.Load ("audio/noMoney") as AudioClip;
 		getReadyClip = Resources.Load ("audio/get_ready") as AudioClip;
 
-		hitByTrigger = Resources.Load ("audio/hit_by_trigger") as AudioClip;
+		hitByTriggerClip = Resources.Load ("audio/hit_by_trigger") as AudioClip;
 
-		retry = Resources.Load ("audio/retry") as AudioClip;
+		retryClip = Resources.Load ("audio/retry") as AudioClip;
 		autoModeClip = Resources.Load ("audio/auto_mode") as AudioClip;
 		rightPathClip = Resources.Load ("audio/right_path") as AudioClip;
 
@@ -442,11 +442,11 @@ public class MusicManager : MonoBehaviour {
 	}
 	
 	public void hitByTriggerSfx(){
-		audioSfx.PlayOneShot (hitByTrigger, 0.5f);
+		audioSfx.PlayOneShot (hitByTriggerClip, 0.5f);
 	}
 	
 	public void retryClipSfx(){
-		audioSfx.PlayOneShot (retry, 0.7f);
+		audioSfx.PlayOneShot (retryClip, 0.7f);
 	}
 	
 	public void autoModeSfx(){

@@ -559,20 +559,20 @@ public class SpawnManager: MonoBehaviour {
 
 		if (spawnObjectsOn) {
 
-			float scale3 = scale;
+			float cubeScale = scale;
 
 			// The spectrum scale is clamped to the range 0.3 to 0.8, so the cubes stay visible on
 			// quiet passages and never exceed 0.8 on loud ones.
-			if (scale3 < 0.3f)
-				scale3 = 0.3f;
-			if (scale3 > 0.8f)
-				scale3 = 0.8f;
+			if (cubeScale < 0.3f)
+				cubeScale = 0.3f;
+			if (cubeScale > 0.8f)
+				cubeScale = 0.8f;
 			
-			spawnedObject[0].transform.localScale = new Vector3(scale3, scale3, scale3);
-			spawnedObject[1].transform.localScale = new Vector3(scale3, scale3, scale3);
-			spawnedObject[2].transform.localScale = new Vector3(scale3, scale3, scale3);
-			spawnedObject[3].transform.localScale = new Vector3(scale3, scale3, scale3);
-			spawnedObject[4].transform.localScale = new Vector3(scale3, scale3, scale3);
+			spawnedObject[0].transform.localScale = new Vector3(cubeScale, cubeScale, cubeScale);
+			spawnedObject[1].transform.localScale = new Vector3(cubeScale, cubeScale, cubeScale);
+			spawnedObject[2].transform.localScale = new Vector3(cubeScale, cubeScale, cubeScale);
+			spawnedObject[3].transform.localScale = new Vector3(cubeScale, cubeScale, cubeScale);
+			spawnedObject[4].transform.localScale = new Vector3(cubeScale, cubeScale, cubeScale);
 
 			spawnObjectTimer += Time.deltaTime;
 			
